@@ -1,0 +1,6 @@
+using UnityEngine;
+public class AnimatorCallbacksNorm: MonoBehaviour {
+    public void destroy_self() {
+        Destroy(gameObject);
+    }
+}

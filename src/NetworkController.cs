@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class NetworkController: NetworkManager {
+    bool gui_showing = true;
+    public static List<GameObject> players = new List<GameObject>();
+
+    void Start() {
+        NetworkManagerHUD net_hud = GetComponent<NetworkManagerHUD>();
+        net_hud.offsetY = Screen.height / 2 - 150;
+        net_hud.offsetX = Screen.width / 2 - 110;
+        SceneManager.activeSceneChanged += (arg0, arg1) => {
+            gui_showing = !gui_showing;
+            net_hud.showGUI = gui_showing;
+            if (arg1.name == "Main Menu")
+                Destroy(NetworkManager.singleton.gameObject);
+        };
+    }
+
+    public override void OnServerConnect(NetworkConnection connection) {
+    }
+    public override void OnServerDisconnect(NetworkConnection connection) {
+        base.OnServerDisconnect(connection);
+    }
+    void OnPlayerDisconnected(NetworkPlayer player) {
+        Debug.Log("On player Disconnected Ran");
+    }
+    void OnPlayerConnected() {
+        Debug.Log("On player Connected Ran");
+    }
+    public static void dissconnect_player() {
+        NetworkServer.DisconnectAll();
+        players.Clear();
+        NetworkManager.Shutdown();
+        NetworkManager.singleton.dontDestroyOnLoad = false;
+        GameController.change_scenes("Main Menu");
+    }
+}
