@@ -141,7 +141,7 @@ public class InventorySlot: MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         image.transform.SetParent(transform);
     }
     void drop_item(Vector2 drop_location) {
-        Player.local_player.CallCmddrop_item_callback(item.id, amount, Camera.main.ScreenToWorldPoint(drop_location));
+        Player.local_player.Cmddrop_item_callback(item.id, amount, Camera.main.ScreenToWorldPoint(drop_location));
         empty_slot();
     }
 }

@@ -167,6 +167,7 @@ public class Player : UnitController
         if (!isLocalPlayer)
             return;
 
+        is_dead = true;
         animator.SetBool("is_dead", true);
         rigid.bodyType = RigidbodyType2D.Static;
 
@@ -210,7 +211,7 @@ public class Player : UnitController
 
     public void OnRevive(bool tewst)
     {
-
+        on_revive();
     }
 
     [Command]

@@ -52,7 +52,7 @@ public abstract class UnitController: NetworkBehaviour {
         health += (health.regen_amount + health_effector_total) * Time.deltaTime;
         mana += (mana.regen_amount + mana_effector_total) * Time.deltaTime;
 
-        CallCmdset_direction(rigid.velocity);
+        Cmdset_direction(rigid.velocity);
         foreach (Effector effector in effectors) {
             effector.elapsed_time += Time.deltaTime;
             if (effector.elapsed_time > effector.effect_duration) {
