@@ -74,9 +74,10 @@ public class InventorySlot: MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
             copy_slot(other_slot);
             other_slot.empty_slot();
             if (is_equipment_slot) {
-                Player.local_player.armor = (Equipment)this.item;
                 if (is_weapon_slot)
                     Player.local_player.inventory.equiped_weapon = (Equipment)this.item;
+                else
+                    Player.local_player.armor = (Equipment)this.item;
             }
         }
         other_slot.realign_objects();

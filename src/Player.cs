@@ -99,7 +99,7 @@ public class Player : UnitController
         if(Input.GetKeyDown(KeyCode.T))
         {
             skill_tree.gameObject.SetActive(!skill_tree.gameObject.activeInHierarchy);
-            skill_tree.GetComponentInChildren<Text>().text = "Skill Points: " + skill_points;
+            skill_tree.GetComponentInChildren<Text>(true).text = "Skill Points: " + skill_points;
         }
         if(Input.GetKeyDown(KeyCode.Mouse0) && inventory.equiped_weapon && !inventory.gameObject.activeInHierarchy && !skill_tree.activeInHierarchy)
         {

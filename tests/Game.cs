@@ -8,8 +8,16 @@ using UnityEngine.Networking;
 /// </summary>
 static class Game
 {
+    public static readonly System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
+
+    static Game()
+    {
+        Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
+    }
+
     public static Player start()
     {
+        errors.Clear();
         Engine.Reset();
         NetworkController.players.Clear();
         GameObject manager = new GameObject("Network Manager");
@@ -53,5 +61,19 @@ static class Game
         for (System.Type t = target.GetType(); ; t = t.BaseType)
             if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo found)
                 return found;
+    }
+}
+
+/// <summary>
+/// Another peer's action (a click on its UI), run during the frame after the objects spawned before it.
+/// </summary>
+class Peer : MonoBehaviour
+{
+    public System.Action action;
+
+    void Update()
+    {
+        action?.Invoke();
+        action = null;
     }
 }
