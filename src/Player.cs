@@ -282,7 +282,7 @@ public class Player : UnitController
             StartCoroutine(invincible_delay());
 
             if (collision.relativeVelocity.magnitude < 10)
-                rigid.velocity = collision.otherRigidbody.velocity.normalized * enemy_knockback_force * Time.deltaTime;
+                rigid.velocity = collision.rigidbody.velocity.normalized * enemy_knockback_force * Time.deltaTime;
             else
                 rigid.velocity = -rigid.velocity.normalized * enemy_knockback_force * Time.deltaTime;
 

@@ -70,6 +70,7 @@ namespace UnityEngine
             Input.clear();
             Time.time = 0;
             GUI.boxes.Clear();
+            SceneManagement.SceneManager.reset();
         }
 
         static bool live(MonoBehaviour behaviour) { return behaviour && behaviour.isActiveAndEnabled; }

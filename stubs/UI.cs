@@ -69,6 +69,12 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return active_scene; }
 
+        internal static void reset()
+        {
+            active_scene = new Scene();
+            activeSceneChanged = null;
+        }
+
         /// <summary>
         /// Removes the scene's objects but those kept by DontDestroyOnLoad, then makes the named scene
         /// the active one.
