@@ -12,8 +12,6 @@ namespace UnityEngine
         public static Vector2 one { get { return new Vector2(1, 1); } }
         public static Vector2 right { get { return new Vector2(1, 0); } }
         public static Vector2 left { get { return new Vector2(-1, 0); } }
-        public static Vector2 up { get { return new Vector2(0, 1); } }
-        public static Vector2 down { get { return new Vector2(0, -1); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
         public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -41,8 +39,6 @@ namespace UnityEngine
         public Vector3(float x, float y, float z = 0) { this.x = x; this.y = y; this.z = z; }
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-        public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-        public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -116,6 +112,5 @@ namespace UnityEngine
 
         public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
-        public static void InitState(int seed) { generator = new System.Random(seed); }
     }
 }

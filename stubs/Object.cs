@@ -83,7 +83,6 @@ namespace UnityEngine
             get { return active_self && (!transform.parent || transform.parent.gameObject.activeInHierarchy); }
         }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         internal GameObject(string name, bool in_scene)
         {
@@ -233,7 +232,6 @@ namespace UnityEngine
             set { angle = Mathf.Atan2(value.y, value.x) * Mathf.Rad2Deg; }
         }
         public Vector3 up { get { return new Vector3(-right.y, right.x, 0); } }
-        public Vector3 eulerAngles { get { return new Vector3(0, 0, angle); } }
 
         internal void copy_place(Transform other)
         {
@@ -259,7 +257,6 @@ namespace UnityEngine
         public void Translate(Vector3 translation) { position += translation; }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(float x, float y, float z) { angle += z; }
-        public void Rotate(Vector3 euler) { angle += euler.z; }
     }
 
     public class RectTransform : Transform
@@ -291,8 +288,6 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.start_coroutine(this, routine); }
-
-        public static void print(object message) { Debug.Log(message); }
 
         internal void wake()
         {

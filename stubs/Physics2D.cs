@@ -42,7 +42,6 @@ namespace UnityEngine
         public Rigidbody2D rigidbody, otherRigidbody;
         public Vector2 relativeVelocity;
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public struct RaycastHit2D
@@ -50,7 +49,6 @@ namespace UnityEngine
         public Collider2D collider;
         public Vector2 point;
         public float distance;
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics2D

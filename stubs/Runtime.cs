@@ -54,7 +54,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { write(message, LogType.Log); }
-        public static void LogWarning(object message) { write(message, LogType.Warning); }
         public static void LogError(object message) { write(message, LogType.Error); }
         public static void LogException(Exception exception) { write(exception, LogType.Exception); }
         public static void Break() { }
