@@ -223,7 +223,7 @@ namespace UnityEngine
                 foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance
                                                         | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if (field.IsPublic && !field.IsNotSerialized || field.IsDefined(typeof(SerializeField)))
+                    if (field.IsPublic && !field.IsDefined(typeof(NonSerializedAttribute)) || field.IsDefined(typeof(SerializeField)))
                         field.SetValue(to, remap(field.GetValue(from), map));
                 }
             }

@@ -45,14 +45,15 @@ public class WorldTests
         Player player = Game.start();
         Game.set(place<NewAreaTrigger>("Forest", new Vector3(5, 0)), "area_name", "Forest");
         Game.set(place<NewAreaTrigger>("Cave", new Vector3(10, 0)), "area_name", "Cave");
+        UnityEngine.UI.Text[] shown = null;
         foreach (float x in new float[] { 5, 10, 0, 10 })
         {
             player.transform.position = new Vector3(x, 0);
             Game.frames(1);
+            shown = shown ?? (x == 10 ? GameObject.Find("Canvas(Clone)/Area Indicator(Clone)").GetComponentsInChildren<UnityEngine.UI.Text>() : null);
         }
-        UnityEngine.UI.Text[] shown = GameObject.Find("Canvas(Clone)").GetComponentsInChildren<UnityEngine.UI.Text>().Where(t => t.name == "Name").ToArray();
         Assert.Equal("Cave", shown.Single().text);
-        Assert.Equal("Cave", Game.get<string>(player, "current_area"));
+        Assert.Equal(shown, GameObject.Find("Canvas(Clone)").GetComponentsInChildren<UnityEngine.UI.Text>().Where(t => t.name == "Name"));
     }
 
     [Fact]
