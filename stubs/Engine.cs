@@ -196,12 +196,16 @@ namespace UnityEngine
             map[source] = copy;
             foreach (Component component in source.components)
             {
-                Component new_component = component is Transform
-                    ? copy.transform : (Component)Activator.CreateInstance(component.GetType(), true);
-                if (component is RectTransform)
-                    copy.replace_transform((Transform)(new_component = new RectTransform()));
-                else if (!(component is Transform))
+                Component new_component;
+                if (component is Transform)
                 {
+                    if (component is RectTransform)
+                        copy.replace_transform(new RectTransform());
+                    new_component = copy.transform;
+                }
+                else
+                {
+                    new_component = (Component)Activator.CreateInstance(component.GetType(), true);
                     new_component.game_object = copy;
                     copy.components.Add(new_component);
                 }
