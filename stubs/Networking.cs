@@ -35,6 +35,7 @@ namespace UnityEngine.Networking
 
     public class NetworkBehaviour : MonoBehaviour
     {
+        static Dictionary<Type, (FieldInfo, string)[]> hooks = new Dictionary<Type, (FieldInfo, string)[]>();
         Dictionary<FieldInfo, object> synced = new Dictionary<FieldInfo, object>();
 
         public bool isServer { get { return NetworkServer.active; } }
@@ -50,24 +51,32 @@ namespace UnityEngine.Networking
         /// </summary>
         internal void run_hooks()
         {
-            for (Type t = GetType(); t != typeof(NetworkBehaviour); t = t.BaseType)
+            foreach (var (field, hook) in hooked_fields(GetType()))
             {
-                foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance
-                                                        | BindingFlags.Public | BindingFlags.NonPublic))
+                object value = field.GetValue(this);
+                if (synced.TryGetValue(field, out object old_value) && !Equals(old_value, value))
                 {
-                    string hook = field.GetCustomAttribute<SyncVarAttribute>()?.hook;
-                    if (hook == null)
-                        continue;
-                    object value = field.GetValue(this);
-                    if (synced.TryGetValue(field, out object old_value) && !Equals(old_value, value))
-                    {
-                        field.SetValue(this, old_value);
-                        send(hook, value);
-                        field.SetValue(this, value);
-                    }
-                    synced[field] = value;
+                    field.SetValue(this, old_value);
+                    send(hook, value);
+                    field.SetValue(this, value);
                 }
+                synced[field] = value;
             }
+        }
+
+        static (FieldInfo, string)[] hooked_fields(Type type)
+        {
+            if (!hooks.TryGetValue(type, out var found))
+            {
+                List<(FieldInfo, string)> fields = new List<(FieldInfo, string)>();
+                for (Type t = type; t != typeof(NetworkBehaviour); t = t.BaseType)
+                    foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance
+                                                            | BindingFlags.Public | BindingFlags.NonPublic))
+                        if (field.GetCustomAttribute<SyncVarAttribute>()?.hook is string hook)
+                            fields.Add((field, hook));
+                hooks[type] = found = fields.ToArray();
+            }
+            return found;
         }
     }
 

@@ -16,6 +16,7 @@ namespace UnityEngine
     public static class Resources
     {
         static Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        static readonly JsonSerializerOptions json_options = new JsonSerializerOptions { IncludeFields = true };
 
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
@@ -111,7 +112,7 @@ namespace UnityEngine
                 float[] xyz = value.EnumerateArray().Select(v => v.GetSingle()).Concat(new float[] { 0 }).ToArray();
                 return type == typeof(Vector2) ? (object)new Vector2(xyz[0], xyz[1]) : new Vector3(xyz[0], xyz[1], xyz.Length > 2 ? xyz[2] : 0);
             }
-            return JsonSerializer.Deserialize(value.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });
+            return JsonSerializer.Deserialize(value.GetRawText(), type, json_options);
         }
 
         static GameObject find_child(GameObject root, string path)
