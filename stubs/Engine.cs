@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine.Networking;
 
 namespace UnityEngine
@@ -16,13 +17,15 @@ namespace UnityEngine
         static Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>
-        /// Runs one frame: Start, physics, Update, coroutines, LateUpdate, SyncVar hooks, OnGUI, then
+        /// Runs one frame: SyncVar hooks, Start, physics, Update, coroutines, LateUpdate, OnGUI, then
         /// the destroys that are due.
         /// </summary>
         public static void Frame(float deltaTime)
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
+            foreach (NetworkBehaviour behaviour in behaviours().OfType<NetworkBehaviour>())
+                behaviour.run_hooks();
             foreach (MonoBehaviour behaviour in behaviours())
             {
                 if (!behaviour.started && behaviour.awoken && live(behaviour))
@@ -41,8 +44,6 @@ namespace UnityEngine
                     step(coroutine);
             }
             send_all("LateUpdate");
-            foreach (NetworkBehaviour behaviour in behaviours().OfType<NetworkBehaviour>())
-                behaviour.run_hooks();
             GUI.boxes.Clear();
             send_all("OnGUI");
             foreach (var due in pending_destroys.Where(d => d.time <= Time.time).ToArray())
@@ -220,23 +221,45 @@ namespace UnityEngine
             return copy;
         }
 
-        static void copy_fields(Component from, Component to, Dictionary<Object, Object> map)
+        static void copy_fields(object from, object to, Dictionary<Object, Object> map)
         {
-            for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
+            foreach (FieldInfo field in serialized_fields(from.GetType()))
+                field.SetValue(to, remap(field.GetValue(from), map));
+        }
+
+        internal static IEnumerable<FieldInfo> serialized_fields(Type type)
+        {
+            for (Type t = type; t != typeof(Component) && t != null; t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance
                                                         | BindingFlags.Public | BindingFlags.NonPublic))
                 {
                     if (field.IsPublic && !field.IsDefined(typeof(NonSerializedAttribute)) || field.IsDefined(typeof(SerializeField)))
-                        field.SetValue(to, remap(field.GetValue(from), map));
+                        yield return field;
                 }
             }
+        }
+
+        /// <summary>
+        /// A class of the game's own marked [Serializable]: a serialized field of it is never null,
+        /// and each copy of its holder gets its own instance.
+        /// </summary>
+        internal static bool serializable_class(Type type)
+        {
+            return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly
+                   && !typeof(Object).IsAssignableFrom(type) && !typeof(IList).IsAssignableFrom(type);
         }
 
         static object remap(object value, Dictionary<Object, Object> map)
         {
             if (value is Object o)
                 return map.TryGetValue(o, out Object copy) ? copy : o;
+            if (value != null && serializable_class(value.GetType()))
+            {
+                object copy = RuntimeHelpers.GetUninitializedObject(value.GetType());
+                copy_fields(value, copy, map);
+                return copy;
+            }
             if (value is IList list && !(value is string))
             {
                 IList copy = value is Array array

@@ -61,7 +61,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Moves each dynamic body that is not frozen, then sends the contacts that began or ended.
+        /// Moves each dynamic body that is not frozen, then sends the contacts that began or ended; a
+        /// collider destroyed earlier in the step gets and causes no more messages.
         /// </summary>
         internal static void step(float delta_time)
         {
@@ -75,6 +76,8 @@ namespace UnityEngine
                 body.transform.position += (Vector3)move;
             }
             BoxCollider2D[] all = colliders();
+            HashSet<BoxCollider2D> stepping = new HashSet<BoxCollider2D>(all, ReferenceEqualityComparer.Instance);
+            Func<BoxCollider2D, bool> gone = collider => !collider && stepping.Contains(collider);
             HashSet<(BoxCollider2D, BoxCollider2D)> now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
             for (int i = 0; i < all.Length; i++)
             {
@@ -90,6 +93,8 @@ namespace UnityEngine
             }
             foreach (var (a, b) in now.Where(pair => !contacts.Contains(pair)).ToArray())
             {
+                if (gone(a) || gone(b))
+                    continue;
                 if (a.isTrigger || b.isTrigger)
                 {
                     send(a, "OnTriggerEnter2D", b);
@@ -103,6 +108,8 @@ namespace UnityEngine
             }
             foreach (var (a, b) in contacts.Where(pair => !now.Contains(pair)).ToArray())
             {
+                if (gone(a) || gone(b))
+                    continue;
                 if (a.isTrigger || b.isTrigger)
                 {
                     send(a, "OnTriggerExit2D", b);

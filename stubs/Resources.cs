@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -34,13 +35,18 @@ namespace UnityEngine
                 GameObject prefab = build(json, Path.GetFileName(path), fields);
                 loaded[path] = prefab;
                 foreach (var (target, values) in fields)
+                {
                     set_fields(target, values, prefab);
+                    foreach (FieldInfo field in Engine.serialized_fields(target.GetType()))
+                        if (field.GetValue(target) == null && Engine.serializable_class(field.FieldType))
+                            field.SetValue(target, RuntimeHelpers.GetUninitializedObject(field.FieldType));
+                }
                 return prefab;
             }
             Type type = find_type(json.GetProperty("class").GetString());
             Object asset = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
                 ? (Object)Activator.CreateInstance(type, true)
-                : (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                : (Object)RuntimeHelpers.GetUninitializedObject(type);
             asset.name = Path.GetFileName(path);
             loaded[path] = asset;
             set_fields(asset, json, null);

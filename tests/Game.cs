@@ -63,17 +63,3 @@ static class Game
                 return found;
     }
 }
-
-/// <summary>
-/// Another peer's action (a click on its UI), run during the frame after the objects spawned before it.
-/// </summary>
-class Peer : MonoBehaviour
-{
-    public System.Action action;
-
-    void Update()
-    {
-        action?.Invoke();
-        action = null;
-    }
-}

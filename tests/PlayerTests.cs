@@ -218,8 +218,8 @@ public class PlayerTests
         Player player = Game.start();
         player.take_damage(100);
         Game.frames(1);
-        new GameObject("Other Player").AddComponent<Peer>().action = item("Revive Totem").use;
-        Game.frames(2);
+        item("Revive Totem").use();
+        Game.frames(1);
 
         Assert.False(player.is_dead);
         Assert.Equal(50, player.health.current_value, 1);
