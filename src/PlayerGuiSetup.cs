@@ -51,6 +51,7 @@ public class PlayerGuiSetup
         GameObject new_skill_tree = (GameObject)UnityEngine.Object.Instantiate(skill_tree, new_canvas.transform);
         GameObject new_health_bar = (GameObject)UnityEngine.Object.Instantiate(health_bar, new_canvas.transform);
         GameObject new_mana_bar = (GameObject)UnityEngine.Object.Instantiate(mana_bar, new_canvas.transform);
+        UnityEngine.Object.Instantiate(time_indicator, new_canvas.transform);
         GameObject new_expbar = (GameObject)UnityEngine.Object.Instantiate(level_and_expbar, new_canvas.transform);
         UnityEngine.Object.Instantiate(camera);
         UnityEngine.Object.Instantiate(tutorial_button, new_canvas.transform);

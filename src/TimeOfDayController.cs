@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.UI;
 
 /// <summary>
 /// Time of day controller class for timed events and such
@@ -22,5 +23,12 @@ public class TimeOfDayController : NetworkBehaviour
 
         if (time >= 30000)
             time_of_day = "Final";
+    }
+
+    void LateUpdate ()
+    {
+        GameObject time_indicator = GameObject.Find("Canvas(Clone)/Time Of Day(Clone)");
+        if (time_indicator)
+            time_indicator.GetComponent<Text>().text = time_of_day;
     }
 }

@@ -11,7 +11,7 @@ public class StartTests
 
         Assert.Equal("Peasant 1", player.name);
         Assert.Equal(new[] { player.gameObject }, NetworkController.players);
-        Assert.Equal(11, GameObject.Find("Canvas(Clone)").transform.childCount);
+        Assert.Equal(12, GameObject.Find("Canvas(Clone)").transform.childCount);
         Assert.NotNull(GameObject.Find("Main Camera(Clone)"));
         Assert.False(player.inventory.gameObject.activeSelf);
         Assert.Equal(player.skill_tree.transform.parent, player.death_window.transform.parent);

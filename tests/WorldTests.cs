@@ -60,13 +60,14 @@ public class WorldTests
     public void the_clock_runs_from_8_to_final()
     {
         Game.start();
-        TimeOfDayController clock = new GameObject("Time").AddComponent<TimeOfDayController>();
+        new GameObject("Time").AddComponent<TimeOfDayController>();
+        UnityEngine.UI.Text clock = GameObject.Find("Canvas(Clone)/Time Of Day(Clone)").GetComponent<UnityEngine.UI.Text>();
         Game.frames(1, 1);
-        Assert.Equal("8:0", clock.time_of_day);
+        Assert.Equal("8:0", clock.text);
         Game.frames(1, 660);
-        Assert.Equal("8:11", clock.time_of_day);
+        Assert.Equal("8:11", clock.text);
         Game.frames(1, 540);
-        Assert.Equal("Final", clock.time_of_day);
+        Assert.Equal("Final", clock.text);
     }
 
     [Fact]
