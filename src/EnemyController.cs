@@ -174,10 +174,10 @@ public abstract class EnemyController:UnitController
 
 	protected virtual void set_sprite_direction ()
 	{
-		if (rigid.velocity.x < 1f)
+		if (rigid.velocity.x < 0f)
 			transform.right = new Vector2 (-1f * Mathf.Abs (transform.right.x), transform.right.y);
 			
-		else if (rigid.velocity.x > -1f)
+		else if (rigid.velocity.x > 0f)
 			transform.right = new Vector2 (Mathf.Abs (transform.right.x), transform.right.y);
 	}
 

@@ -21,10 +21,9 @@ public class EnemyOgre : EnemyController {
         {
             Vector2 move_vector = attack_target.transform.position - gameObject.transform.position;
             float offset = Mathf.Atan2(move_vector.y, move_vector.x);
-            // Heading taken from atan2, so speed equals move_speed times deltaTime whatever the
-            // distance.
+            // Heading taken from atan2, so speed equals move_speed whatever the distance.
             rigid.velocity = new Vector2(Mathf.Cos(offset) * move_speed,
-                Mathf.Sin(offset) * move_speed) * Time.deltaTime;
+                Mathf.Sin(offset) * move_speed);
 
             // The give-up and dead-target checks run only while chasing, not while the attack
             // animation plays.
@@ -58,7 +57,7 @@ public class EnemyOgre : EnemyController {
                 Vector2 move_vector = ai_state.get_current_patrol_point() - (Vector2)gameObject.transform.position;
                 float offset = Mathf.Atan2(move_vector.y, move_vector.x);
                 rigid.velocity = new Vector2(Mathf.Cos(offset) * move_speed,
-                    Mathf.Sin(offset) * move_speed) * Time.deltaTime;
+                    Mathf.Sin(offset) * move_speed);
             }
         }
     }

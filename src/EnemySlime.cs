@@ -14,7 +14,7 @@ public class EnemySlime: EnemyController
         Vector2 move_vector = attack_target.transform.position - gameObject.transform.position;
         float offset = Mathf.Atan2(move_vector.y, move_vector.x);
         rigid.velocity = new Vector2(Mathf.Cos(offset) * move_speed,
-            Mathf.Sin(offset) * move_speed) * Time.deltaTime;
+            Mathf.Sin(offset) * move_speed);
 
         base.attacking_behaviour();
     }

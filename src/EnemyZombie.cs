@@ -37,7 +37,6 @@ public class EnemyZombie : EnemyController {
                 // times move_speed.
                 rigid.velocity = new Vector2(UnityEngine.Random.Range(-1f, 1f) * move_speed,
                     UnityEngine.Random.Range(-1f, 1f) * move_speed);
-                rigid.velocity *= Time.deltaTime;
                 if (GameController.check_effect_chance(moan_chance))
                     Rpcplay_sound();
             }
@@ -64,7 +63,7 @@ public class EnemyZombie : EnemyController {
         Vector2 move_vector = attack_target.transform.position - gameObject.transform.position;
         float offset = Mathf.Atan2(move_vector.y, move_vector.x);
         rigid.velocity = new Vector2(Mathf.Cos(offset) * move_speed,
-            Mathf.Sin(offset) * move_speed) * Time.deltaTime;
+            Mathf.Sin(offset) * move_speed);
 
 
     }

@@ -39,7 +39,7 @@ public class GasCloud : Skill
 
     public override void on_collide_enemy(UnitController colliding_enemy, GameObject skill_world_object)
     {
-        Effector enemy_effector = new Effector(dot_damage, effect_duration, Effector.type.Health);
+        Effector enemy_effector = new Effector(-dot_damage, effect_duration, Effector.type.Health);
         enemy_effector.damage_type = type;
         colliding_enemy.add_effector(enemy_effector);
     }

@@ -13,7 +13,7 @@ public class Inventory: MonoBehaviour {
     }
 
     public void add_item(Item item, byte amount) {
-        int index = search(item);
+        int index = search(item, amount);
         if (index != -1) {
             slots[index].amount += amount;
             slots[index].item_amount_text.text = slots[index].amount.ToString();
@@ -29,10 +29,11 @@ public class Inventory: MonoBehaviour {
             }
         }
     }
-    int search(Item item) {
+    int search(Item item, byte amount) {
         byte i = 0;
         for (; i < slots.Length; i++) {
-            if (slots[i].item == item)
+            if (slots[i].item == item && !slots[i].is_equipment_slot
+                && slots[i].amount + amount <= item.max_stack_amount)
                 return i;
         }
         return -1;

@@ -113,6 +113,10 @@ public class InventorySlot: MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         image.sprite = null;
         item = null;
         useable = true;
+        if (is_weapon_slot)
+            Player.local_player.inventory.equiped_weapon = null;
+        else if (is_equipment_slot)
+            Player.local_player.armor = null;
         if (!is_equipment_slot)
             item_amount_text.text = "Empty";
     }
@@ -133,6 +137,10 @@ public class InventorySlot: MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         image.sprite = temp_item.inv_icon;
         this.amount = temp_amount;
         this.item = temp_item;
+        if (is_weapon_slot)
+            Player.local_player.inventory.equiped_weapon = (Equipment)this.item;
+        else if (is_equipment_slot)
+            Player.local_player.armor = (Equipment)this.item;
         if (!this.is_equipment_slot)
             this.item_amount_text.text = amount.ToString();
     }

@@ -3,21 +3,28 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.Events;
 
 public class NetworkController: NetworkManager {
     bool gui_showing = true;
+    UnityAction<Scene, Scene> on_scene_changed;
     public static List<GameObject> players = new List<GameObject>();
 
     void Start() {
         NetworkManagerHUD net_hud = GetComponent<NetworkManagerHUD>();
         net_hud.offsetY = Screen.height / 2 - 150;
         net_hud.offsetX = Screen.width / 2 - 110;
-        SceneManager.activeSceneChanged += (arg0, arg1) => {
+        on_scene_changed = (arg0, arg1) => {
             gui_showing = !gui_showing;
             net_hud.showGUI = gui_showing;
             if (arg1.name == "Main Menu")
-                Destroy(NetworkManager.singleton.gameObject);
+                Destroy(gameObject);
         };
+        SceneManager.activeSceneChanged += on_scene_changed;
+    }
+
+    void OnDestroy() {
+        SceneManager.activeSceneChanged -= on_scene_changed;
     }
 
     public override void OnServerConnect(NetworkConnection connection) {
@@ -34,8 +41,8 @@ public class NetworkController: NetworkManager {
     public static void dissconnect_player() {
         NetworkServer.DisconnectAll();
         players.Clear();
-        NetworkManager.Shutdown();
         NetworkManager.singleton.dontDestroyOnLoad = false;
+        NetworkManager.Shutdown();
         GameController.change_scenes("Main Menu");
     }
 }

@@ -6,9 +6,8 @@ public class NewAreaTrigger : MonoBehaviour {
     private string area_name;
     void OnTriggerEnter2D(Collider2D other_collider)
     {
-        if (other_collider.tag == "Player")
+        if (other_collider.tag == "Player" && other_collider.gameObject == Player.local_player.gameObject)
         {
-            // Fires for any player, but always notifies the local player.
             Player.local_player.OnEnterNewArea(area_name);
         }
     }

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public class Player : UnitController
 {
     public static Player local_player = null;
-    const float enemy_knockback_force = 1750;
+    const float enemy_knockback_force = 35;
     public Inventory inventory = null;
     public GameObject skill_tree = null;
     public GameObject death_window = null;
@@ -118,7 +118,7 @@ public class Player : UnitController
         // Movement
         rigid.velocity = new Vector2(Input.GetAxis("Horizontal")
                                     , Input.GetAxis("Vertical"));
-        rigid.velocity *= (move_speed + move_speed_effector_total) * Time.deltaTime;
+        rigid.velocity *= move_speed + move_speed_effector_total;
 
         // Animation
         animator.SetFloat("walk_horizontal", rigid.velocity.x);
@@ -277,14 +277,14 @@ public class Player : UnitController
         if (!isLocalPlayer)
             return;
 
-        if (collision.gameObject.tag == "Enemy")
+        if (collision.gameObject.tag == "Enemy" && !is_invinsible)
         {
             StartCoroutine(invincible_delay());
 
             if (collision.relativeVelocity.magnitude < 10)
-                rigid.velocity = collision.rigidbody.velocity.normalized * enemy_knockback_force * Time.deltaTime;
+                rigid.velocity = collision.rigidbody.velocity.normalized * enemy_knockback_force;
             else
-                rigid.velocity = -rigid.velocity.normalized * enemy_knockback_force * Time.deltaTime;
+                rigid.velocity = -rigid.velocity.normalized * enemy_knockback_force;
 
             is_invinsible = true;
             take_damage(collision.gameObject.GetComponent<EnemyController>().damage);
@@ -310,7 +310,7 @@ public class Player : UnitController
         {
             level++;
             player_level_gui.text = "Level: " + level;
-            next_level_exp = Mathf.Pow(level, 4);
+            next_level_exp = 100 * Mathf.Pow(level, 4);
             current_exp_gui.fillAmount = current_exp / next_level_exp;
             skill_points += 1;
             if (audio_sorce.isPlaying)
@@ -392,6 +392,6 @@ public class Player : UnitController
             NetworkServer.Shutdown();
         }
         else
-            Network.Disconnect(250);
+            NetworkManager.singleton.StopClient();
     }
 }

@@ -25,8 +25,10 @@ public class Potion : Item
         Player.local_player.take_damage(-flat_health_heal);
         Player.local_player.spend_mana(-flat_mana_heal);
 
-        // Both effects are applied even if unset, so null may be passed on.
-        Player.local_player.add_effector(health_status_effect);
-        Player.local_player.add_effector(mana_status_effect);
+        // An effect left unset is skipped.
+        if (health_status_effect)
+            Player.local_player.add_effector(health_status_effect);
+        if (mana_status_effect)
+            Player.local_player.add_effector(mana_status_effect);
     }
 }

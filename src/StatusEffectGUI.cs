@@ -26,7 +26,7 @@ public class StatusEffectGUI: MonoBehaviour, IPointerEnterHandler, IPointerExitH
     // Update is called once per frame
     void Update() {
         background_image.fillAmount = (status_effect.effect_duration - status_effect.elapsed_time) / status_effect.effect_duration;
-        if (status_effect.elapsed_time >= status_effect.effect_duration) {
+        if (status_effect.elapsed_time > status_effect.effect_duration) {
             Destroy(gameObject);
             status_effect.elapsed_time = 0;
         }

@@ -95,7 +95,7 @@ public abstract class UnitController: NetworkBehaviour {
         }
     }
     public virtual void take_damage(float amount) {
-        if (armor) amount -= armor.defense_given;
+        if (armor && amount > 0) amount = Mathf.Max(amount - armor.defense_given, 0);
         health -= amount;
         check_death();
     }

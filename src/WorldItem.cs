@@ -12,8 +12,8 @@ public class WorldItem: NetworkBehaviour
     public byte amount = 1;
 
     /// <summary>
-    /// Pickup: runs the item's pickup hook, gives the amount to the colliding player and removes
-    /// this object across the network.
+    /// Pickup: the server runs the item's pickup hook and removes this object across the network;
+    /// the colliding player gets the amount on its own peer.
     /// </summary>
     void OnTriggerEnter2D(Collider2D colliding_object)
     {
@@ -22,9 +22,11 @@ public class WorldItem: NetworkBehaviour
         
         if (colliding_object.tag == "Player")
         {
-            item.on_pickup();
+            if (isServer)
+                item.on_pickup();
             colliding_object.GetComponent<Player>().add_item(item, amount);
-            NetworkServer.Destroy(this.gameObject);
+            if (isServer)
+                NetworkServer.Destroy(this.gameObject);
         }
     }
 

@@ -153,6 +153,9 @@ namespace UnityEngine.Networking
             NetworkServer.Spawn(player);
         }
 
+        /// <summary>Stops the client: here the host's own, whose connection to the server closes.</summary>
+        public void StopClient() { NetworkServer.connections.Clear(); }
+
         /// <summary>Stops the host; the singleton stays.</summary>
         public static void Shutdown() { NetworkServer.Shutdown(); }
 

@@ -170,14 +170,6 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>
-    /// The legacy network API: in this one process the host is the only peer.
-    /// </summary>
-    public static class Network
-    {
-        public static void Disconnect(int timeout) { Networking.NetworkServer.Shutdown(); }
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
     {

@@ -18,8 +18,8 @@ public class EnemyTests
         Game.frames(1);
 
         Assert.False(ogre);
-        Assert.Equal(((byte)3, "Level: 4"), (player.skill_points, player.player_level_gui.text));
-        Assert.Equal(150f / 256, player.current_exp_gui.fillAmount, 3);
+        Assert.Equal(((byte)1, "Level: 2"), (player.skill_points, player.player_level_gui.text));
+        Assert.Equal(150f / 1600, player.current_exp_gui.fillAmount, 3);
         Assert.Equal(Resources.Load("Sounds/Level Up"), player.GetComponent<AudioSource>().clip);
     }
 
@@ -64,7 +64,7 @@ public class EnemyTests
         Game.frames(1);
         Assert.Equal(new[] { new Vector2(2.5f, 0), new Vector2(-5, 0) }, state(ogre).patrol_points);
         Game.frames(260);
-        Assert.True(ogre.GetComponent<Rigidbody2D>().velocity.x < 0);
+        Assert.Equal(-3, ogre.GetComponent<Rigidbody2D>().velocity.x, 3);
         Game.frames(100);
         Assert.Equal((true, Vector2.zero), (state(ogre).patrol_is_waiting, ogre.GetComponent<Rigidbody2D>().velocity));
 
@@ -98,7 +98,7 @@ public class EnemyTests
         Assert.Equal(90, player.health.current_value, 0);
         Input.SetAxis("Horizontal", 1);
         Game.frames(20);
-        Assert.Equal(150 * 0.02f, player.GetComponent<Rigidbody2D>().velocity.x, 3);
+        Assert.Equal(3, player.GetComponent<Rigidbody2D>().velocity.x, 3);
     }
 
     [Fact]

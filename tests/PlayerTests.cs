@@ -13,9 +13,9 @@ public class PlayerTests
     {
         Player player = Game.start();
         Input.SetAxis("Horizontal", -1);
-        Game.frames(2);
+        Game.frames(2, 0.05f);
 
-        Assert.Equal(-300 * 0.02f, player.GetComponent<Rigidbody2D>().velocity.x, 3);
+        Assert.Equal(-6, player.GetComponent<Rigidbody2D>().velocity.x, 3);
         Assert.Equal(-6f, player.GetComponent<Animator>().GetFloat("walk_horizontal"), 3);
         Assert.Equal(UnitController.direction.West, player.direction_facing);
         Assert.True(player.transform.position.x < 0);
@@ -58,7 +58,7 @@ public class PlayerTests
     public void touching_world_items_picks_them_up_stacking_the_same_item()
     {
         Player player = Game.start();
-        foreach (string name in new[] { "Health Potion", "Armor", "Health Potion" })
+        foreach (string name in new[] { "Health Potion", "Armor", "Health Potion", "Armor" })
         {
             GameObject world_item = Game.spawn("Items/World Item", player.transform.position);
             world_item.GetComponent<WorldItem>().id = item(name).id;
@@ -68,7 +68,7 @@ public class PlayerTests
         }
 
         Assert.Equal((item("Health Potion"), (byte)4, "4"), (slots(player)[0].item, slots(player)[0].amount, slots(player)[0].item_amount_text.text));
-        Assert.Equal(item("Armor"), slots(player)[1].item);
+        Assert.Equal((item("Armor"), item("Armor")), (slots(player)[1].item, slots(player)[2].item));
         AudioSource audio = player.GetComponent<AudioSource>();
         Assert.True(audio.isPlaying);
         Assert.Equal(Resources.Load("Sounds/Item Pickup"), audio.clip);
@@ -88,6 +88,8 @@ public class PlayerTests
         Assert.Equal((75f, 75f), (player.health.current_value, player.mana.current_value));
         Assert.Equal((2f, 2f), (Game.get<float>(player, "health_effector_total"), Game.get<float>(player, "mana_effector_total")));
         Assert.Equal("1", slots(player)[0].item_amount_text.text);
+        new Potion().use();
+        Assert.Equal((76f, 76f), (player.health.current_value, player.mana.current_value));
         slots(player)[0].OnPointerClick(Game.pointer());
         Assert.Equal((null, "Empty"), (slots(player)[0].item, slots(player)[0].item_amount_text.text));
 
@@ -117,6 +119,15 @@ public class PlayerTests
         Assert.Equal(item("Sword"), player.inventory.equiped_weapon);
         player.take_damage(20);
         Assert.Equal(85, player.health.current_value);
+        player.take_damage(3);
+        player.take_damage(-10);
+        Assert.Equal(95, player.health.current_value);
+
+        player.inventory.add_item(item("Sword"), 1);
+        weapon_slot.OnDrop(Game.pointer(bag[0].gameObject));
+        bag[2].OnDrop(Game.pointer(armor_slot.gameObject));
+        Assert.Equal((item("Sword"), item("Sword")), (bag[0].item, (Item)player.inventory.equiped_weapon));
+        Assert.Null(player.armor);
     }
 
     [Fact]

@@ -108,6 +108,8 @@ public class WorldTests
         Assert.False(hud.showGUI);
         Game.frames(1);
         Assert.False(hud);
+        SceneManager.LoadScene("Forest");
+        Assert.False(hud.showGUI);
 
         bool quit = false;
         Application.quitting += () => quit = true;
