@@ -73,12 +73,12 @@ public class InventorySlot: MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         } else if (!this.item) {
             copy_slot(other_slot);
             other_slot.empty_slot();
-            if (is_equipment_slot) {
-                if (is_weapon_slot)
-                    Player.local_player.inventory.equiped_weapon = (Equipment)this.item;
-                else
-                    Player.local_player.armor = (Equipment)this.item;
-            }
+        }
+        if (is_equipment_slot) {
+            if (is_weapon_slot)
+                Player.local_player.inventory.equiped_weapon = (Equipment)this.item;
+            else
+                Player.local_player.armor = (Equipment)this.item;
         }
         other_slot.realign_objects();
     }
@@ -124,8 +124,6 @@ public class InventorySlot: MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         this.image.sprite = other_slot.image.sprite;
         this.amount = other_slot.amount;
         this.item = other_slot.item;
-        if (other_slot.is_weapon_slot)
-            Player.local_player.inventory.equiped_weapon = null;
         if (!this.is_equipment_slot)
             this.item_amount_text.text = amount.ToString();
     }
@@ -137,10 +135,6 @@ public class InventorySlot: MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         image.sprite = temp_item.inv_icon;
         this.amount = temp_amount;
         this.item = temp_item;
-        if (is_weapon_slot)
-            Player.local_player.inventory.equiped_weapon = (Equipment)this.item;
-        else if (is_equipment_slot)
-            Player.local_player.armor = (Equipment)this.item;
         if (!this.is_equipment_slot)
             this.item_amount_text.text = amount.ToString();
     }
