@@ -156,10 +156,10 @@ public abstract class EnemyController:UnitController
         return new Vector2[2] { first_point, second_point };
     }
 
-    protected bool is_near_point(Vector3 point_position, float presicion)
+    protected bool is_near_point(Vector3 point_position, float precision)
     {
         // Distance check in the XY plane only; z is dropped by the Vector2 cast.
-        return ((Vector2)(point_position - this.transform.position)).magnitude < presicion;
+        return ((Vector2)(point_position - this.transform.position)).magnitude < precision;
     }
 
     protected bool target_in_fov(GameObject target)
@@ -184,12 +184,12 @@ public abstract class EnemyController:UnitController
     [ClientRpc]
     public virtual void Rpcplay_sound()
     {
-        if (audio_sorce.isPlaying)
+        if (audio_source.isPlaying)
         {
-            audio_sorce.Stop();
+            audio_source.Stop();
         }
 
-        audio_sorce.Play();
+        audio_source.Play();
     }
 
     protected virtual void attacking_behaviour()

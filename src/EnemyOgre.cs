@@ -92,24 +92,24 @@ public class EnemyOgre : EnemyController {
         }
         
         
-        if (audio_sorce.isPlaying)
+        if (audio_source.isPlaying)
         {
-            audio_sorce.Stop();
+            audio_source.Stop();
         }
 
-        audio_sorce.clip = club_sound;
-        audio_sorce.Play();
+        audio_source.clip = club_sound;
+        audio_source.Play();
     }
 
     public void footstep()
     {
-        if (audio_sorce.isPlaying)
+        if (audio_source.isPlaying)
         {
-            audio_sorce.Stop();
+            audio_source.Stop();
         }
 
-        audio_sorce.clip = walk_sound;
-        audio_sorce.Play();
+        audio_source.clip = walk_sound;
+        audio_source.Play();
     }
 
     public void add_constraints()

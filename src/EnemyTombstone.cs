@@ -7,7 +7,7 @@ using UnityEngine.Networking;
 /// </summary>
 public class EnemyTombstone : UnitController
 {
-    private const float spawn_invterval = 500f,
+    private const float spawn_interval = 500f,
                         spawn_distance = 20f;
 
     private const byte max_spawnable_enemies = 20;
@@ -42,7 +42,7 @@ public class EnemyTombstone : UnitController
 
         elapsed_time += Time.deltaTime;
 
-        if (elapsed_time >= spawn_invterval && current_spawnable_count < max_spawnable_enemies)
+        if (elapsed_time >= spawn_interval && current_spawnable_count < max_spawnable_enemies)
         {
             elapsed_time = 0f;
 

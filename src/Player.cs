@@ -43,7 +43,7 @@ public class Player : UnitController
     string current_area = null;
     [SerializeField]
     Effector test_effector = null;
-    bool is_invinsible = false;
+    bool is_invincible = false;
 
     [SerializeField]
     AudioClip levelup = null;
@@ -87,7 +87,7 @@ public class Player : UnitController
         if (!isLocalPlayer)
             return;
 
-        if (is_dead || is_invinsible)
+        if (is_dead || is_invincible)
             return;
 
         base.Update();
@@ -107,7 +107,7 @@ public class Player : UnitController
             Cmdregular_attack(inventory.equiped_weapon.id, netId);
 
             // client instantiates the weapon
-            cheese();
+            instantiate_local_weapon();
         }
         if (Input.GetKeyDown(KeyCode.O))
         {
@@ -125,7 +125,7 @@ public class Player : UnitController
         animator.SetFloat("walk_vertical", rigid.velocity.y);
     }
 
-    private void cheese()
+    private void instantiate_local_weapon()
     {
         // IF WE ARE A SERVER WE DONT NEED TO DO THIS
         if (isServer)
@@ -154,12 +154,12 @@ public class Player : UnitController
             return;
 
         inventory.add_item(item, amount);
-        if (audio_sorce.isPlaying)
+        if (audio_source.isPlaying)
         {
-            audio_sorce.Stop();
+            audio_source.Stop();
         }
-        audio_sorce.clip = item_pickup;
-        audio_sorce.Play();
+        audio_source.clip = item_pickup;
+        audio_source.Play();
     }
 
     protected override void on_death()
@@ -209,7 +209,7 @@ public class Player : UnitController
         base.take_damage(amount);
     }
 
-    public void OnRevive(bool tewst)
+    public void OnRevive(bool new_is_dead)
     {
         on_revive();
     }
@@ -277,7 +277,7 @@ public class Player : UnitController
         if (!isLocalPlayer)
             return;
 
-        if (collision.gameObject.tag == "Enemy" && !is_invinsible)
+        if (collision.gameObject.tag == "Enemy" && !is_invincible)
         {
             StartCoroutine(invincible_delay());
 
@@ -286,7 +286,7 @@ public class Player : UnitController
             else
                 rigid.velocity = -rigid.velocity.normalized * enemy_knockback_force;
 
-            is_invinsible = true;
+            is_invincible = true;
             take_damage(collision.gameObject.GetComponent<EnemyController>().damage);
         }
     }
@@ -294,7 +294,7 @@ public class Player : UnitController
     IEnumerator invincible_delay()
     {
         yield return new WaitForSeconds(0.25f);
-        is_invinsible = false;
+        is_invincible = false;
     }
 
     [ClientRpc]
@@ -313,12 +313,12 @@ public class Player : UnitController
             next_level_exp = 100 * Mathf.Pow(level, 4);
             current_exp_gui.fillAmount = current_exp / next_level_exp;
             skill_points += 1;
-            if (audio_sorce.isPlaying)
+            if (audio_source.isPlaying)
             {
-                audio_sorce.Stop();
+                audio_source.Stop();
             }
-            audio_sorce.clip = levelup;
-            audio_sorce.Play();
+            audio_source.clip = levelup;
+            audio_source.Play();
         }
     }
 

@@ -19,7 +19,7 @@ public abstract class UnitController: NetworkBehaviour {
 
     protected Rigidbody2D rigid = null;
     protected Animator animator = null;
-    protected AudioSource audio_sorce = null;
+    protected AudioSource audio_source = null;
     public GuiBar health = null;
     public GuiBar mana = null;
     public Equipment armor = null;
@@ -40,7 +40,7 @@ public abstract class UnitController: NetworkBehaviour {
         effectors = new List<Effector>();
         rigid = GetComponent<Rigidbody2D>();
         animator = GetComponent<Animator>();
-        audio_sorce = GetComponent<AudioSource>();
+        audio_source = GetComponent<AudioSource>();
         health = new GuiBar(HP);
         mana = new GuiBar(MP);
     }

@@ -163,8 +163,8 @@ public class EnemyTests
             Game.frames(1);
         Assert.Equal(90, player.health.current_value, 0);
         Assert.True(player.GetComponent<Rigidbody2D>().velocity.x > 0);
-        Assert.True(Game.get<bool>(player, "is_invinsible"));
+        Assert.True(Game.get<bool>(player, "is_invincible"));
         Game.frames(15);
-        Assert.False(Game.get<bool>(player, "is_invinsible"));
+        Assert.False(Game.get<bool>(player, "is_invincible"));
     }
 }
